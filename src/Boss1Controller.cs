@@ -45,6 +45,13 @@ public class Boss1Controller : BossController
         _lazer1.gameObject.SetActive(false);
         _lazer2.gameObject.SetActive(false);
         Render = Ani.GetComponent<MeshRenderer>();
+        Ani.AnimationState.Event += (entry, e) =>
+        {
+            if (e.Data.Name == nameof(AttackLeftHand))
+                AttackLeftHand();
+            else if (e.Data.Name == nameof(AttackRightHand))
+                AttackRightHand();
+        };
         InitData();
     }
 

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class EnemyAnimation : MonoBehaviour
+{
+    [HideInInspector]
+    public MeshRenderer Render;
+
+    public virtual void Awake()
+    {
+        Render = GetComponent<MeshRenderer>();
+    }
+}

@@ -1,0 +1,8 @@
+public enum EnemyType
+{
+    Enemy0,
+    Enemy1,
+    Enemy2,
+    Enemy3,
+    Enemy4
+}

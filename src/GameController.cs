@@ -1,0 +1,5 @@
+public static class GameController
+{
+    public static int Score;
+    public static int NumberOfEnermyOfWave;
+}
