@@ -29,7 +29,7 @@ public class Tweener(Material target, string property, Color to, float duration)
         float t = _elapsed / duration, f = _yoyo ? 1 - Math.Abs(1 - t % 2) : t - Math.Min((int)t, _loops - 1);
         float Lerp(float from, float end) => from + (end - from) * f;
         Target.SetColor(property, new Color(Lerp(_from.r, to.r), Lerp(_from.g, to.g), Lerp(_from.b, to.b), Lerp(_from.a, to.a)));
-        if (t == _loops)
+        if (_elapsed == duration * _loops)
             Running.Remove(this);
     }
 }
