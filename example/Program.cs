@@ -81,14 +81,12 @@ public static class Program
                 left.gameObject.activeSelf && frame % 150 == 0 ? $"lasers end at {left.GetPosition(1)} and {right.GetPosition(1)}" : ""
             }.Concat(EnemyManager.Instance.transform.Cast<Transform>().Concat(EffectManager.Instance.Spawner.transform.Cast<Transform>()).Select(t => $"{t.gameObject.name} at {t.position}")).ToArray();
             foreach (string change in now.Except(last).Where(change => change != ""))
-                Log(change);
+                Console.WriteLine($"{Time.time,7:0.00}  {change}");
             last = now;
         }
     }
 
     public static LineRenderer Laser(Transform holder) => holder.Cast<Transform>().Single().GetComponent<LineRenderer>();
-
-    private static void Log(string text) => Console.WriteLine($"{Time.time,7:0.00}  {text}");
 
     private static T Add<T>(string name, Transform parent = null, float x = 0, float y = 0) where T : Component, new()
     {

@@ -105,8 +105,7 @@ public class Boss1Controller : BossController
             yield return A7();
             yield return A2();
         }
-        // Once CurHp falls to 0 the ratio goes negative and this loop exits after its current
-        // pass, so the base Attack below is reached only then.
+        // Death stops this coroutine, so this loop never exits.
         while (CurHp / Hp >= 0)
         {
             yield return A0();
@@ -169,6 +168,8 @@ public class Boss1Controller : BossController
         }
         // Waits the clip length plus one extra second, so the punch finishes before the next step.
         yield return new WaitForSeconds(GameHelper.GetAnimationLeng(Ani, Ani.AnimationName) + 1);
+        _leftHandCollision.SetActive(false);
+        _rightHandCollision.SetActive(false);
     }
 
     public IEnumerator A5()

@@ -79,8 +79,10 @@ public class BossController : Enemy
     public override void EnemyDie()
     {
         HpBar.gameObject.SetActive(false);
-        // Enemy.EnemyDie is not called, so IsLive, the wave count and the usual die effect are not
-        // handled here.
+        // Enemy.EnemyDie is not called, so the wave count and the usual die effect are not handled
+        // here.
+        IsLive = false;
+        StopAttack();
         StartCoroutine(ExplosiveBoss());
     }
 

@@ -368,8 +368,5 @@ public static class SceneRunner
         DG.Tweening.Tweener.StepAll(deltaTime);
     }
 
-    public static void Clear()
-    {
-        GameObject.All.Clear();
-    }
+    public static void Clear() => GameObject.All.Clear();
 }

@@ -51,8 +51,9 @@ public class BossTests
         Run(11);
         Assert.Equal(1000 - 2 * 40, Player.Instance.Hp);
         _boss.AttackLeftHand();
-        Run(0.1f);
+        Run(1.1f);
         Assert.Equal(1000 - 2 * 40, Player.Instance.Hp);
+        Assert.DoesNotContain(Children(_boss), t => t.GetComponent<Collider2D>() && t.gameObject.activeSelf);
     }
 
     [Fact]
@@ -111,13 +112,13 @@ public class BossTests
     [Fact]
     public void DeathBlastsThenRemovesTheBossAndScores()
     {
-        _boss.StopAttack();
+        Run(1.9f);
         int score = GameController.Score;
         _boss.HitDam(1000);
-        Run(2.6f);
+        Assert.Equal("IdleUp ", Run(2.6f));
         Vector3 center = _boss.Center.position;
         Assert.Equal(5, Effects("EDieEffect1").Count(b => Math.Abs(b.position.x - center.x) <= 2 && Math.Abs(b.position.y - center.y) <= 2));
-        Assert.Equal((false, false, score + 100, 1), (_boss.gameObject.activeSelf, EnemyManager.Instance.EnemySpawner.IsSpawned(_boss.transform), GameController.Score, Effects("BDieEffect").Length));
+        Assert.Equal((false, false, false, score + 100, 1), (_boss.IsLive, _boss.gameObject.activeSelf, EnemyManager.Instance.EnemySpawner.IsSpawned(_boss.transform), GameController.Score, Effects("BDieEffect").Length));
     }
 
     [Fact]
