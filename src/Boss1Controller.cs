@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Spine.Unity;
-using System;
 
 public class Boss1Controller : BossController
 {
@@ -289,8 +288,7 @@ public class Boss1Controller : BossController
     {
 		// Random.Range with int bounds excludes the upper bound, so every index is valid; an empty
 		// Data list would make this throw.
-		var index = UnityEngine.Random.Range(0, Data.Count);
-        List<int> enemies = Data[index];
+        List<int> enemies = Data[UnityEngine.Random.Range(0, Data.Count)];
 		WaitForSeconds wait = new WaitForSeconds(1);
         for (int i = 0; i < enemies.Count; i++)
         {

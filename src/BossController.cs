@@ -93,7 +93,7 @@ public class BossController : Enemy
         for (int i = 0; i < 5; i++)
         {
             Transform effect = EffectManager.Instance.Spawner.Spawn(EffectManager.Instance.EDieEffect1);
-            effect.transform.position = Center.position + new Vector3(UnityEngine.Random.Range(-2f, 2f), UnityEngine.Random.Range(-2f, 2f));
+            effect.position = Center.position + new Vector3(UnityEngine.Random.Range(-2f, 2f), UnityEngine.Random.Range(-2f, 2f));
             yield return new WaitForSeconds(UnityEngine.Random.Range(0.3f, 0.5f));
         }
         DelayRemoveBoss();
@@ -112,7 +112,7 @@ public class BossController : Enemy
         SoundController.PlaySoundEffect(SoundController.Instance.EnemyDie);
         GameController.Score += 100;
         Transform effect = EffectManager.Instance.Spawner.Spawn(EffectManager.Instance.BDieEffect);
-        effect.transform.position = transform.position;
+        effect.position = transform.position;
     }
 
     public override void EnemyHitDamAnimation()

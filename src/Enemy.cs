@@ -95,7 +95,7 @@ public class Enemy : MonoBehaviour
         {
             effect = EffectManager.Instance.Spawner.Spawn(EffectManager.Instance.EDieEffect3);
         }
-        effect.transform.position = transform.position;
+        effect.position = transform.position;
     }
 
     public virtual void EnemyHitDamAnimation() { }
