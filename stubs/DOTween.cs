@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace DG.Tweening;
 
-public enum LoopType { Restart, Yoyo }
+public enum LoopType { Yoyo }
 
 public class Tweener(Material target, string property, Color to, float duration)
 {

@@ -356,7 +356,7 @@ public static class SceneRunner
     {
         Time.deltaTime = deltaTime;
         Time.time += deltaTime;
-        List<MonoBehaviour> live = GameObject.All.ToList().SelectMany(g => g.Components.OfType<MonoBehaviour>()).Where(b => b.IsOn).ToList();
+        List<MonoBehaviour> live = GameObject.All.SelectMany(g => g.Components.OfType<MonoBehaviour>()).Where(b => b.IsOn).ToList();
         foreach (MonoBehaviour behaviour in live.Where(b => b.IsOn && !b.Started))
         {
             behaviour.Started = true;

@@ -49,10 +49,10 @@ public class BossTests
     public void PunchesHurtAPlayerInReachOnceEach()
     {
         Run(11);
-        Assert.Equal(1000 - 2 * 40, Player.Instance.Hp);
+        Assert.Equal(920, Player.Instance.Hp);
         _boss.AttackLeftHand();
         Run(1.1f);
-        Assert.Equal(1000 - 2 * 40, Player.Instance.Hp);
+        Assert.Equal(920, Player.Instance.Hp);
         Assert.DoesNotContain(Children(_boss), t => t.GetComponent<Collider2D>() && t.gameObject.activeSelf);
     }
 
