@@ -88,46 +88,46 @@ public class Boss1Controller : BossController
         // phase is only re-checked after its whole sequence ends.
         while (CurHp / Hp >= 0.7f)
         {
-            yield return A0();
-            yield return A1();
-            yield return A4();
-            yield return A1();
-            yield return A4();
-            yield return A2();
+            yield return Idle();
+            yield return Move();
+            yield return Punch();
+            yield return Move();
+            yield return Punch();
+            yield return Overload();
         }
         while (CurHp / Hp >= 0.4f)
         {
-            yield return A0();
-            yield return A1();
-            yield return A4();
-            yield return A1();
-            yield return A7();
-            yield return A2();
+            yield return Idle();
+            yield return Move();
+            yield return Punch();
+            yield return Move();
+            yield return Summon();
+            yield return Overload();
         }
         // Death stops this coroutine, so this loop never exits.
         while (CurHp / Hp >= 0)
         {
-            yield return A0();
-            yield return A1();
-            yield return A4();
-            yield return A1();
-            yield return A5();
-            yield return A1();
-            yield return A7();
-            yield return A6();
-            yield return A2();
+            yield return Idle();
+            yield return Move();
+            yield return Punch();
+            yield return Move();
+            yield return Laser1();
+            yield return Move();
+            yield return Summon();
+            yield return Laser2();
+            yield return Overload();
         }
 
         yield return base.Attack();
     }
 
-    public IEnumerator A0()
+    public IEnumerator Idle()
     {
         Ani.loop = true;
         Ani.AnimationName = "IdleUp";
         yield return new WaitForSeconds(2);
     }
-    public IEnumerator A1()
+    public IEnumerator Move()
     {
         Ani.loop = true;
         Ani.AnimationName = "Move";
@@ -147,14 +147,14 @@ public class Boss1Controller : BossController
         }
     }
 
-    public IEnumerator A2()
+    public IEnumerator Overload()
     {
         Ani.loop = true;
         Ani.AnimationName = "Overload";
         yield return new WaitForSeconds(2);
     }
 
-    public IEnumerator A4()
+    public IEnumerator Punch()
     {
         Ani.loop = false;
         if (PlayerTrans.position.x > transform.position.x)
@@ -171,32 +171,32 @@ public class Boss1Controller : BossController
         _rightHandCollision.SetActive(false);
     }
 
-    public IEnumerator A5()
+    public IEnumerator Laser1()
     {
         Ani.loop = false;
         Ani.AnimationName = "StartLaser";
         yield return new WaitForSeconds(GameHelper.GetAnimationLeng(Ani, Ani.AnimationName));
         Ani.loop = true;
         Ani.AnimationName = "LaserAttack";
-        yield return LayerAttackStyle1();
+        yield return LaserAttackStyle1();
         Ani.loop = false;
         Ani.AnimationName = "EndLaser";
         yield return new WaitForSeconds(GameHelper.GetAnimationLeng(Ani, Ani.AnimationName));
     }
-    public IEnumerator A6()
+    public IEnumerator Laser2()
     {
         Ani.loop = false;
         Ani.AnimationName = "StartLaser";
         yield return new WaitForSeconds(GameHelper.GetAnimationLeng(Ani, Ani.AnimationName));
         Ani.loop = true;
         Ani.AnimationName = "LaserAttack";
-        yield return LayerAttackStyle2();
+        yield return LaserAttackStyle2();
         Ani.loop = false;
         Ani.AnimationName = "EndLaser";
         yield return new WaitForSeconds(GameHelper.GetAnimationLeng(Ani, Ani.AnimationName));
     }
 
-    public IEnumerator A7()
+    public IEnumerator Summon()
     {
         Ani.loop = false;
         Ani.AnimationName = "CallEnemies";
@@ -210,7 +210,7 @@ public class Boss1Controller : BossController
     /// The angle starts at 60 and moves 15 degrees per second, turning at -70 and 70; the loop ends
     /// after two turns. Going 60 to -70 to 70 covers 270 degrees, about 18 seconds.
     /// </summary>
-    public IEnumerator LayerAttackStyle1()
+    public IEnumerator LaserAttackStyle1()
     {
         float startAngle = 60;
         int sign = 1;
@@ -250,7 +250,7 @@ public class Boss1Controller : BossController
     /// Same sweep as style 1 but ends after three turns, about 27 seconds, and both lasers share
     /// one angle.
     /// </summary>
-    public IEnumerator LayerAttackStyle2()
+    public IEnumerator LaserAttackStyle2()
     {
         float startAngle = 60;
         int sign = 1;

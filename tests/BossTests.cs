@@ -60,7 +60,7 @@ public class BossTests
     public void SummonBringsOneWaveNearTheBoss()
     {
         _boss.StopAttack();
-        _boss.StartCoroutine(_boss.A7());
+        _boss.StartCoroutine(_boss.Summon());
         Run(1.5f);
         Assert.Single(Children(EnemyManager.Instance));
         Run(3);
@@ -78,14 +78,14 @@ public class BossTests
         string Beam(LineRenderer line, float mirror = 1) => new Vector3((line.GetPosition(1).x - line.GetPosition(0).x) * mirror, line.GetPosition(1).y).ToString();
         bool On() => left.gameObject.activeSelf || right.gameObject.activeSelf;
         _boss.StopAttack();
-        _boss.StartCoroutine(_boss.LayerAttackStyle1());
+        _boss.StartCoroutine(_boss.LaserAttackStyle1());
         Run(1);
         Assert.Equal(Beam(left, -1), Beam(right));
         Run(16);
         Assert.True(On());
         Run(2);
         Assert.False(On());
-        _boss.StartCoroutine(_boss.LayerAttackStyle2());
+        _boss.StartCoroutine(_boss.LaserAttackStyle2());
         Run(1);
         Assert.Equal(Beam(left), Beam(right));
         Run(25.5f);
