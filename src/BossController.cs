@@ -54,7 +54,7 @@ public class BossController : Enemy
         StopAllCoroutines();
     }
 
-    public virtual void TriggerEnter(int triggerIndex, Transform tager)
+    public virtual void TriggerEnter(int triggerIndex, Transform target)
     {
 
     }
